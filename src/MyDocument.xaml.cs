@@ -1,0 +1,42 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using System.Windows.Resources;
+
+namespace TaichiHome.Controls
+{
+    /// <summary>
+    /// MyDocument.xaml 的互動邏輯
+    /// </summary>
+    public partial class MyDocument : UserControl
+    {
+        public MyDocument()
+        {
+            InitializeComponent();
+            // Same as MyComputer: touch and mouse release both start Run, and a promoted touch may
+            // start it twice.
+            this.TouchUp += new EventHandler<TouchEventArgs>(MyDocument_TouchUp);
+            this.MouseLeftButtonUp += new MouseButtonEventHandler(MyDocument_MouseLeftButtonUp);
+        }
+
+        private void MyDocument_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            Run();
+        }
+
+        private void MyDocument_TouchUp(object sender, TouchEventArgs e)
+        {
+            Run();
+        }
+
+        private void Run()
+        {
+            // Opens the Libraries shell folder, then closes the home screen.
+            StaticTools.RunProcess("explorer.exe", "shell:Libraries");
+            StaticTools.RootWindow.SetClose();
+        }
+    }
+}

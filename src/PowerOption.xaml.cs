@@ -4,7 +4,6 @@ using System.Management;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using BRIVERIAMaxxAudioControl;
 
 namespace TaichiHome.Controls
 {

@@ -1,5 +1,3 @@
-using ASUSPowerScheme;
-using ASUSTouchPadControl;
 using CoreAudioApi;
 using Microsoft.Win32;
 using System;
@@ -18,7 +16,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using TaichiHome.HotKey;
 using Timer = System.Timers.Timer;
 
 namespace TaichiHome.Controls

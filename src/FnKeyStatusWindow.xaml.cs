@@ -115,7 +115,18 @@ namespace TaichiHome.Controls
         public static bool SetMultiFnATK(bool enableMultiFNKey)
         {
             bool processResult = false;
-
+            try
+            {
+                Int32[] result = new Int32[1];
+                InitializeATKACPIDevice();
+                // "DEVS" sets a device's state; 0x00100023 is the Fn-lock device.
+                processResult = Two_WMIMethod_INT(ParserMethodStr("DEVS"), 0x00100023, enableMultiFNKey ? 1 : 0, result);
+                UninitializeATKACPIDevice();
+            }
+            catch
+            {
+                // A missing WMIProcX64.dll or a failing call leaves the result false.
+            }
             return processResult;
         }
 

@@ -68,6 +68,8 @@ namespace TaichiHome.Controls
         }
         private void curContentControl3D_RotationFinishEvent()
         {
+            StaticTools.RunProcessWithShow(AppPath, true);
+            StaticTools.RootWindow.SetClose();
         }
     }
 }

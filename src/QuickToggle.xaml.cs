@@ -160,7 +160,10 @@ namespace TaichiHome.Controls
 
             this.IsMute = device.AudioEndpointVolume.Mute;
             // The scalar 0..1 is scaled to 0..100 and truncated, so 0.999 becomes 99.
+            // Raised around the assignment so sliderAudio_ValueChanged does not unmute the device.
+            _volumeNotification = true;
             this.sliderAudio.Value = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100f);
+            _volumeNotification = false;
 
             if (StaticTools.RootWindow.IsVisible)
             {
@@ -611,7 +614,7 @@ namespace TaichiHome.Controls
         }
         private void buttonTouchPanelStatus_Click(object sender, RoutedEventArgs e)
         {
-            if (_touchscreenStatus == ATKMethods.TOUCH_STATUS.TS_DISABLED)
+            if (_touchscreenStatus != ATKMethods.TOUCH_STATUS.TS_DISABLED)
             {
                 if (_tpController.SetStatus(false))
                 {

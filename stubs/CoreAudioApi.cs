@@ -1,6 +1,5 @@
 // Stand-in for the CoreAudioApi wrapper of the Windows Core Audio endpoint volume, which cannot be
 // had: only the members the program calls, each handed on to NAudio.Wasapi (NAudio.CoreAudioApi).
-using System;
 
 namespace CoreAudioApi
 {

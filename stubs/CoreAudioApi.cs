@@ -45,11 +45,14 @@ namespace CoreAudioApi
 
     public class MMDevice
     {
+        // Held for as long as this wrapper lives: NAudio's finalizer would release the volume control under it.
+        private NAudio.CoreAudioApi.MMDevice _device;
         private AudioEndpointVolume _audioEndpointVolume;
 
         internal MMDevice(NAudio.CoreAudioApi.MMDevice device)
         {
-            _audioEndpointVolume = new AudioEndpointVolume(device.AudioEndpointVolume);
+            _device = device;
+            _audioEndpointVolume = new AudioEndpointVolume(_device.AudioEndpointVolume);
         }
 
         public AudioEndpointVolume AudioEndpointVolume

@@ -87,8 +87,8 @@ namespace TaichiHome.Controls
             catch (Exception ex) 
             {
                 MessageBox.Show(ex.Message);
-                // An audio or watcher setup failure ends the process, because the rest of the
-                // panel relies on the device and the watcher.
+                // A failure to start the watcher thread ends the process. init_audio_device
+                // reports its own failure and leaves device null.
                 Environment.Exit(-1);
             }
 
@@ -153,14 +153,18 @@ namespace TaichiHome.Controls
                 Environment.Exit(-2);
             }
 
-            bool mute = device.AudioEndpointVolume.Mute;
-            // The endpoint scalar runs 0 to 1, the slider 0 to 100; 0.5 shows as 50.
-            sliderAudio.Value = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
-            // The mute state is read before the slider is set, because setting the slider runs
-            // sliderAudio_ValueChanged, which unmutes the device. The saved state is then written
-            // back to both the device and IsMute.
-            System.Threading.Thread.Sleep(5);
-            device.AudioEndpointVolume.Mute = IsMute = mute;
+            // device stays null if init_audio_device failed.
+            if (device != null)
+            {
+                bool mute = device.AudioEndpointVolume.Mute;
+                // The endpoint scalar runs 0 to 1, the slider 0 to 100; 0.5 shows as 50.
+                sliderAudio.Value = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
+                // The mute state is read before the slider is set, because setting the slider runs
+                // sliderAudio_ValueChanged, which unmutes the device. The saved state is then written
+                // back to both the device and IsMute.
+                System.Threading.Thread.Sleep(5);
+                device.AudioEndpointVolume.Mute = IsMute = mute;
+            }
 
             if (StaticTools.RootWindow.IsVisible)
             {
@@ -243,7 +247,9 @@ namespace TaichiHome.Controls
 
             // The unnamed default value of the key is read, and it must be stored as a DWORD, or
             // the int cast throws.
-            int rkeyValue = (int)rkey.GetValue("", defaultValue);
+            object value = rkey.GetValue("", defaultValue);
+            rkey.Close();
+            int rkeyValue = (int)value;
             if (rkeyValue == defaultValue)
             {
                 throw new Exception("Can't get airplanet mode status");
@@ -291,8 +297,18 @@ namespace TaichiHome.Controls
         {
             ATKMethods.TOUCH_STATUS ret = ATKMethods.TOUCH_STATUS.TS_UNKNOWN;
             System.ServiceProcess.ServiceController sc = new System.ServiceProcess.ServiceController("TabletInputService");
-            string str = sc.Status.ToString();
-            // Any state other than Running, including the pending ones, counts as disabled.
+            string str = String.Empty;
+            try
+            {
+                str = sc.Status.ToString();
+            }
+            catch (InvalidOperationException)
+            {
+                // The service is not installed.
+            }
+            sc.Close();
+            // Any state other than Running, including the pending ones and a missing service,
+            // counts as disabled.
             if (str == "Running")
             {
                 ret = ATKMethods.TOUCH_STATUS.TS_ENABLED;
@@ -311,28 +327,40 @@ namespace TaichiHome.Controls
         private void buttonTouchPadStatus_Click(object sender, RoutedEventArgs e)
         {
             System.ServiceProcess.ServiceController sc = new System.ServiceProcess.ServiceController("TabletInputService");
-            string str = sc.Status.ToString();
-            if (str == "Running")
+            try
             {
-                sc.Stop();
-                sc.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1));
-                _touchpadStatus = ATKMethods.TOUCH_STATUS.TS_DISABLED;
-            }
-            else if (str == "Stopped")
-            {
-                sc.Start();
-                sc.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 1));
-                _touchpadStatus = ATKMethods.TOUCH_STATUS.TS_ENABLED;
-            }
-            else
-            {
-                sc.Stop();
-                sc.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1));
-                _touchpadStatus = ATKMethods.TOUCH_STATUS.TS_DISABLED;
-            }
+                string str = sc.Status.ToString();
+                if (str == "Running")
+                {
+                    sc.Stop();
+                    sc.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1));
+                    _touchpadStatus = ATKMethods.TOUCH_STATUS.TS_DISABLED;
+                }
+                else if (str == "Stopped")
+                {
+                    sc.Start();
+                    sc.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 1));
+                    _touchpadStatus = ATKMethods.TOUCH_STATUS.TS_ENABLED;
+                }
+                else
+                {
+                    sc.Stop();
+                    sc.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1));
+                    _touchpadStatus = ATKMethods.TOUCH_STATUS.TS_DISABLED;
+                }
 
 
-            UpdateTouchPadStatusImage();
+                UpdateTouchPadStatusImage();
+            }
+            catch (Exception)
+            {
+                // A service that does not change state within a second, or missing rights, leaves
+                // the status as it was.
+            }
+            finally
+            {
+                sc.Close();
+            }
         }
 
         private ATKMethods.TOUCH_STATUS TouchPadControl(ATKMethods.TOUCH_CMD cmd)
@@ -360,7 +388,7 @@ namespace TaichiHome.Controls
             // Start the child process.
             Process p = new Process();
             // Redirect the output stream of the child process.
-            p.StartInfo.FileName = Path.Combine(Environment.CurrentDirectory, "TouchPadConsole.exe");
+            p.StartInfo.FileName = Path.Combine(StaticTools.CurrentDirectory, "TouchPadConsole.exe");
             p.StartInfo.Arguments = arguments;
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.RedirectStandardInput = true;
@@ -451,11 +479,11 @@ namespace TaichiHome.Controls
 
             if (mode.IndexOf("TOUCH_PAD_ON") >= 0)
             {
-                ret = ATKMethods.TOUCH_STATUS.TS_DISABLED;
+                ret = ATKMethods.TOUCH_STATUS.TS_ENABLED;
             }
             else if (mode.IndexOf("TOUCH_PAD_OFF") >= 0)
             {
-                ret = ATKMethods.TOUCH_STATUS.TS_ENABLED;
+                ret = ATKMethods.TOUCH_STATUS.TS_DISABLED;
             }
             else
             {
@@ -543,7 +571,7 @@ namespace TaichiHome.Controls
             StaticTools.StopScroll = true;
             // Starting a drag always unmutes, both in the view and on the device.
             this.IsMute = false;
-            device.AudioEndpointVolume.Mute = this.IsMute;
+            if (device != null) device.AudioEndpointVolume.Mute = this.IsMute;
             e.Handled = true;
         }
 
@@ -558,7 +586,7 @@ namespace TaichiHome.Controls
         private void thumb_dragDelta(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
             Slider slider = e.Source as Slider;
-            if (slider == null)
+            if (slider == null || device == null)
             {
                 return;
             }
@@ -587,7 +615,7 @@ namespace TaichiHome.Controls
                 if (!isAudioDrag_ && !_volumeNotification)
                 {
                     Slider slider = sender as Slider;
-                    if (slider != null)
+                    if (slider != null && device != null)
                     {
                         // Any user change of volume also unmutes the device before the new level
                         // is set.
@@ -631,7 +659,8 @@ namespace TaichiHome.Controls
         /// <param name="noDispatcher">是否线程锁定</param>
         void get_curBrightness(bool noDispatcher)
         {
-            int currentBrightness = 0;
+            // Stays int.MinValue when WMI lists no monitor, so the slider is left alone.
+            int currentBrightness = int.MinValue;
             using (System.Management.ManagementClass wmi = new System.Management.ManagementClass(@"root\WMI", "WmiMonitorBrightness", null))
             using (System.Management.ManagementObjectCollection objMOCollection = wmi.GetInstances())
             {
@@ -644,7 +673,7 @@ namespace TaichiHome.Controls
                         {
                             case "CurrentBrightness":
                                 // When several monitor instances report, the last one enumerated
-                                // wins; with none, the value stays 0.
+                                // wins.
                                 currentBrightness = int.Parse(ManageProperty.Value.ToString());
                                 break;
                         }

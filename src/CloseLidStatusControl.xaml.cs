@@ -231,12 +231,13 @@ namespace TaichiHome.Controls
 
 
         /// <summary>
-        /// A tap flips the state but does not raise SeamlessChangeEvent; only the end of a drag
-        /// raises it.
+        /// A tap flips the state and raises SeamlessChangeEvent, as the end of a drag does.
         /// </summary>
         private void Image_MouseDown_1(object sender, MouseButtonEventArgs e)
         {
             SeamlessOn = !SeamlessOn;
+            if (SeamlessChangeEvent != null)
+                SeamlessChangeEvent();
         }
         #endregion
 

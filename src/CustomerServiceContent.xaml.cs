@@ -21,6 +21,8 @@ namespace TaichiHome.Controls
 
         [DllImport("user32.dll")]
         public static extern int SetWindowLong(IntPtr hwnd, int nIndex, int dwNewLong);
+        [DllImport("user32.dll")]
+        public static extern int GetWindowLong(IntPtr hwnd, int nIndex);
 
         public CustomerServiceContent()
         {
@@ -55,6 +57,13 @@ namespace TaichiHome.Controls
             StaticTools.RootWindow.CharmBarChangeEvent += new MainWindow.CharmBarChangeHandler(RootWindow_CharmBarChangeEvent);
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            // A closed page is no longer held by the root window.
+            StaticTools.RootWindow.CharmBarChangeEvent -= new MainWindow.CharmBarChangeHandler(RootWindow_CharmBarChangeEvent);
+        }
+
         private void RootWindow_CharmBarChangeEvent(bool hidden)
         {
             // On a charm bar change, only the size and position follow the root window; the fonts
@@ -68,9 +77,8 @@ namespace TaichiHome.Controls
         private void CustomerServiceContent_SourceInitialized(object sender, System.EventArgs e)
         {
             System.Windows.Interop.WindowInteropHelper wndHelper = new System.Windows.Interop.WindowInteropHelper(this);
-            // The whole extended style is replaced by WS_EX_TOOLWINDOW alone, not combined with
-            // the existing bits.
-            int exStyle = (int)SetWindowLong(wndHelper.Handle, (GWL_EXSTYLE), (WS_EX_TOOLWINDOW));
+            // WS_EX_TOOLWINDOW is added to the existing extended style bits.
+            int exStyle = (int)SetWindowLong(wndHelper.Handle, (GWL_EXSTYLE), GetWindowLong(wndHelper.Handle, GWL_EXSTYLE) | (WS_EX_TOOLWINDOW));
         }
 
         private void BackHomeButton_Click_1(object sender, RoutedEventArgs e)

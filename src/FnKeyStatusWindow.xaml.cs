@@ -53,6 +53,13 @@ namespace TaichiHome.Controls
             this.Close();
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            // A closed window is no longer held by the root window.
+            StaticTools.RootWindow.Closed -= this.RootWindow_Closed;
+        }
+
         /// <summary>
         /// Save stays enabled only while the user has picked a mode different from the one loaded;
         /// _saveChange is never reset to false, so choosing the other mode and then the original

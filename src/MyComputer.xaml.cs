@@ -21,7 +21,7 @@ namespace TaichiHome.Controls
             ItemTitle.Margin = new Thickness(42.85 * StaticTools.PercentWidth, 0, 0, 42.85 * StaticTools.PercentHeight);
 
             // Handles both touch and mouse release so either input opens the folder. A touch that
-            // WPF also promotes to a mouse event may call Run twice.
+            // WPF also promotes to a mouse event is left to the touch handler, so Run runs once.
             this.TouchUp += new EventHandler<TouchEventArgs>(MyComputer_TouchUp);
             this.MouseLeftButtonUp += new MouseButtonEventHandler(MyComputer_MouseLeftButtonUp);
         }
@@ -33,6 +33,11 @@ namespace TaichiHome.Controls
 
         void MyComputer_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // A touch that WPF promotes to a mouse event is left to the touch handler.
+            if (e.StylusDevice != null && e.StylusDevice.TabletDevice.Type == TabletDeviceType.Touch)
+            {
+                return;
+            }
             Run();
         }
 

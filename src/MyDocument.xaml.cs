@@ -16,14 +16,19 @@ namespace TaichiHome.Controls
         public MyDocument()
         {
             InitializeComponent();
-            // Same as MyComputer: touch and mouse release both start Run, and a promoted touch may
-            // start it twice.
+            // Same as MyComputer: touch and mouse release both start Run, and a promoted touch is
+            // left to the touch handler.
             this.TouchUp += new EventHandler<TouchEventArgs>(MyDocument_TouchUp);
             this.MouseLeftButtonUp += new MouseButtonEventHandler(MyDocument_MouseLeftButtonUp);
         }
 
         private void MyDocument_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // A touch that WPF promotes to a mouse event is left to the touch handler.
+            if (e.StylusDevice != null && e.StylusDevice.TabletDevice.Type == TabletDeviceType.Touch)
+            {
+                return;
+            }
             Run();
         }
 

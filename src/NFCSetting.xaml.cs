@@ -36,8 +36,7 @@ namespace TaichiHome.Controls
 
         private void LaunchNFCSetting()
         {
-            // Any exception from the check or the launch is swallowed, so a failure shows nothing
-            // to the user.
+            // Any exception from the check or the launch is shown to the user.
             try
             {
                 if (!StaticTools.HaveNFC())
@@ -56,8 +55,9 @@ namespace TaichiHome.Controls
                     StaticTools.RootWindow.SetClose();
                 }
             }
-            catch 
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 

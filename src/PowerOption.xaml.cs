@@ -68,6 +68,11 @@ namespace TaichiHome.Controls
 
         private void HibernateTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
         {
+            // A touch that WPF promotes to a mouse event is left to the touch handler.
+            if (e.StylusDevice != null && e.StylusDevice.TabletDevice.Type == TabletDeviceType.Touch)
+            {
+                return;
+            }
             DoRestart();
         }    
 
@@ -91,6 +96,11 @@ namespace TaichiHome.Controls
 
         private void SuspendTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
         {
+            // A touch that WPF promotes to a mouse event is left to the touch handler.
+            if (e.StylusDevice != null && e.StylusDevice.TabletDevice.Type == TabletDeviceType.Touch)
+            {
+                return;
+            }
             DoSleep();          
         }
 
@@ -101,6 +111,11 @@ namespace TaichiHome.Controls
 
         private void shutDownTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
         {
+            // A touch that WPF promotes to a mouse event is left to the touch handler.
+            if (e.StylusDevice != null && e.StylusDevice.TabletDevice.Type == TabletDeviceType.Touch)
+            {
+                return;
+            }
             DoShutdown();    
         }
 

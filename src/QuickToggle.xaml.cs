@@ -158,12 +158,16 @@ namespace TaichiHome.Controls
                 Environment.Exit(-2);
             }
 
-            this.IsMute = device.AudioEndpointVolume.Mute;
-            // The scalar 0..1 is scaled to 0..100 and truncated, so 0.999 becomes 99.
-            // Raised around the assignment so sliderAudio_ValueChanged does not unmute the device.
-            _volumeNotification = true;
-            this.sliderAudio.Value = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100f);
-            _volumeNotification = false;
+            // device stays null if init_audio_device failed.
+            if (device != null)
+            {
+                this.IsMute = device.AudioEndpointVolume.Mute;
+                // The scalar 0..1 is scaled to 0..100 and truncated, so 0.999 becomes 99.
+                // Raised around the assignment so sliderAudio_ValueChanged does not unmute the device.
+                _volumeNotification = true;
+                this.sliderAudio.Value = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100f);
+                _volumeNotification = false;
+            }
 
             if (StaticTools.RootWindow.IsVisible)
             {
@@ -273,7 +277,9 @@ namespace TaichiHome.Controls
             // is told apart from a real reading. The int cast throws if the stored value is not a
             // DWORD.
             int unsetValue = 0xD408;
-            int val = (int)key.GetValue("", unsetValue);
+            object value = key.GetValue("", unsetValue);
+            key.Close();
+            int val = (int)value;
             if(val == unsetValue)
             {
                 throw new Exception("Can't get airplanet mode status");
@@ -462,9 +468,9 @@ namespace TaichiHome.Controls
             }
 
             Process proc = new Process();
-            // The helper tool is resolved against the current working directory, not the
-            // executable's folder.
-            proc.StartInfo.FileName = Path.Combine(Environment.CurrentDirectory, "TouchPadConsole.exe");
+            // The helper tool is resolved against the program's own folder, whatever the
+            // working directory.
+            proc.StartInfo.FileName = Path.Combine(StaticTools.CurrentDirectory, "TouchPadConsole.exe");
             proc.StartInfo.Arguments = argument;
             proc.StartInfo.UseShellExecute = false;
             // Input is redirected so "exit" can be written to the tool after it starts.
@@ -767,7 +773,7 @@ namespace TaichiHome.Controls
             isAudioDrag_ = true;
             StaticTools.StopScroll = true;
             IsMute = false;
-            device.AudioEndpointVolume.Mute = IsMute;
+            if (device != null) device.AudioEndpointVolume.Mute = IsMute;
             e.Handled = true;
         }
 
@@ -782,7 +788,7 @@ namespace TaichiHome.Controls
         {
             Slider slider = e.Source as Slider;
 
-            if (slider == null)
+            if (slider == null || device == null)
             {
                 return;
             }
@@ -814,7 +820,7 @@ namespace TaichiHome.Controls
                 }
 
                 Slider slider = sender as Slider;
-                if (slider != null)
+                if (slider != null && device != null)
                 {
                     // Any manual volume change, such as a click on the track, also unmutes.
                     this.IsMute = false;
@@ -854,7 +860,8 @@ namespace TaichiHome.Controls
 
         private void get_curBrightness(bool noDispatcher)
         {
-            int currentBrightness = 0;
+            // Stays int.MinValue when WMI throws or lists no monitor, so the slider is left alone.
+            int currentBrightness = int.MinValue;
             try
             {
                 ManagementClass wmi = new ManagementClass(@"root\WMI", "WmiMonitorBrightness", null);

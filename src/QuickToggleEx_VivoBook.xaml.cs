@@ -135,8 +135,8 @@ namespace TaichiHome.Controls
             }
 
             Process process = new Process();
-            // The path is resolved against the working directory, not the executable's folder.
-            process.StartInfo.FileName = Path.Combine(Environment.CurrentDirectory, "TouchPadConsole.exe");
+            // The path is resolved against the program's own folder, whatever the working directory.
+            process.StartInfo.FileName = Path.Combine(StaticTools.CurrentDirectory, "TouchPadConsole.exe");
             process.StartInfo.Arguments = tp_cmd;
             process.StartInfo.UseShellExecute = false;
             // Input is redirected so the "exit" line can be written after start.
@@ -308,9 +308,17 @@ namespace TaichiHome.Controls
             //Set Windows Tablet Input Service
             ServiceController sc = new ServiceController();
             sc.ServiceName = "TabletInputService";
-            // Status throws InvalidOperationException if the service is not installed. Any state
-            // other than Running counts as off.
-            string serviceFlag = sc.Status.ToString();
+            // Status throws InvalidOperationException if the service is not installed; that, and
+            // any state other than Running, counts as off.
+            string serviceFlag = String.Empty;
+            try
+            {
+                serviceFlag = sc.Status.ToString();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            sc.Close();
             if (serviceFlag == "Running")
             {
                 status = true;
@@ -348,29 +356,40 @@ namespace TaichiHome.Controls
                 //Set Windows Tablet Input Service
                 ServiceController sc = new ServiceController();
                 sc.ServiceName = "TabletInputService";
-                string serviceFlag = sc.Status.ToString();
-                if (serviceFlag == "Running")
+                try
                 {
-                    sc.Stop();
-                    // The wait lasts at most one second. On a timeout, WaitForStatus throws and
-                    // the flag is not updated.
-                    sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1, 0));
-                    _touchKeyboardStatus = false;
-                }
-                else if (serviceFlag == "Stopped")
-                {
-                    sc.Start();
-                    sc.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 1, 0));
-                    _touchKeyboardStatus = true;
-                }
-                else
-                {
-                    sc.Stop();
-                    sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1, 0));
-                    _touchKeyboardStatus = false;
-                }
+                    string serviceFlag = sc.Status.ToString();
+                    if (serviceFlag == "Running")
+                    {
+                        sc.Stop();
+                        // The wait lasts at most one second. On a timeout, WaitForStatus throws and
+                        // the flag is not updated.
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1, 0));
+                        _touchKeyboardStatus = false;
+                    }
+                    else if (serviceFlag == "Stopped")
+                    {
+                        sc.Start();
+                        sc.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 1, 0));
+                        _touchKeyboardStatus = true;
+                    }
+                    else
+                    {
+                        sc.Stop();
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 0, 1, 0));
+                        _touchKeyboardStatus = false;
+                    }
 
-                UpdateTouchKeyboardStatusImage();
+                    UpdateTouchKeyboardStatusImage();
+                }
+                catch (Exception)
+                {
+                    // A timeout, missing rights or a missing service leaves the flag as it was.
+                }
+                finally
+                {
+                    sc.Close();
+                }
             }
         }
 

@@ -214,14 +214,14 @@ namespace TaichiHome.Controls
                 }
                 UpdateTouchPanelStatusImage();
                 
-                bool bnoSensor = false;
+                bool bEnableAutoRotate = false;
 
-                bool bAutoRotate = GetAutoRotateStates(out bnoSensor);
+                bool bHasSensor = GetAutoRotateStates(out bEnableAutoRotate);
                 // GetAutoRotateStates returns true when a rotation sensor is present (AR_NOSENSOR
                 // clear) and its out value is true when auto-rotate is not disabled, so the panel
                 // shows auto-rotate only when both hold. With no sensor or a failed query, it
                 // always shows locked.
-                if (bAutoRotate && bnoSensor != false)
+                if (bHasSensor && bEnableAutoRotate)
                 {
                     _autoRotate = true;
                 }
@@ -331,15 +331,13 @@ namespace TaichiHome.Controls
         {
             try
             {
-                bool bnoSensor = false;
+                bool bEnableAutoRotate = false;
 
-                bool bAutoRotate = GetAutoRotateStates(out bnoSensor);
+                bool bHasSensor = GetAutoRotateStates(out bEnableAutoRotate);
 
-                // The locals are named as elsewhere: bAutoRotate holds "sensor present", bnoSensor
-                // holds "auto-rotate enabled". Turning on happens only when a sensor exists and
-                // the system still has rotation disabled, so Win+O is not sent when the system
-                // state already matches.
-                if (!AutoRotate && bAutoRotate != false && !bnoSensor)
+                // Turning on happens only when a sensor exists and the system still has rotation
+                // disabled, so Win+O is not sent when the system state already matches.
+                if (!AutoRotate && bHasSensor && !bEnableAutoRotate)
                 {
                     this.AutoRotate = !AutoRotate;
                 }
@@ -347,7 +345,7 @@ namespace TaichiHome.Controls
                 {
                     // Turning off goes ahead when the system reports rotation enabled, or when no
                     // sensor is found, so the panel can always leave the on state.
-                    if ((bAutoRotate && bnoSensor != false) || (!bAutoRotate))
+                    if ((bHasSensor && bEnableAutoRotate) || !bHasSensor)
                     {
                         this.AutoRotate = !AutoRotate;
                     }
@@ -363,26 +361,26 @@ namespace TaichiHome.Controls
 
         private bool GetAutoRotateStates(out bool enableAutoRotate)
         {
-            bool bNoSensor = false;
+            bool bHasSensor = false;
             enableAutoRotate = false;
             // Preset to AR_NOSENSOR. If GetAutoRotationState fails, both results stay false and
             // the method reports no sensor.
             tagAR_STATE param = tagAR_STATE.AR_NOSENSOR;
-            bool bSuccussful = GetAutoRotationState(ref param);
-            if (bSuccussful)
+            bool bSuccessful = GetAutoRotationState(ref param);
+            if (bSuccessful)
             {
                 // The flag test masks a single bit, because the state can combine several AR_*
                 // flags.
                 if ((param & tagAR_STATE.AR_NOSENSOR) == tagAR_STATE.AR_NOSENSOR)
                 {
-                    bNoSensor = false;
+                    bHasSensor = false;
                 }
                 else
                 {
-                    bNoSensor = true;
+                    bHasSensor = true;
                 }
 
-                if (bNoSensor)
+                if (bHasSensor)
                 {
                     if ((param & tagAR_STATE.AR_DISABLED) == tagAR_STATE.AR_DISABLED)
                     {
@@ -395,7 +393,7 @@ namespace TaichiHome.Controls
                 }
             }
 
-            return bNoSensor;
+            return bHasSensor;
         }
         private void UpdateRotationImage()
         {
@@ -536,13 +534,13 @@ namespace TaichiHome.Controls
                 }
             };
 
-            bool bsuccussful = false;
+            bool bSuccessful = false;
 
             try
             {
-                bsuccussful = proc.Start();
+                bSuccessful = proc.Start();
 
-                if (bsuccussful)
+                if (bSuccessful)
                 {
                     proc.StandardInput.AutoFlush = true;
                     proc.BeginOutputReadLine();

@@ -37,7 +37,7 @@ namespace TaichiHome.Controls
         private Atmel_Sample.AtmelClass _tpController = null;
         private ManagementObjectSearcher searcher_ = new ManagementObjectSearcher(scope_, query_);
         private Timer _checkComponentStatusTimer = null;
-        private bool _airpModeOpen = false;
+        private bool _airModeOpen = false;
         private bool _isMute = false;
         private MMDevice device;
         private bool _volumeNotification = false;
@@ -241,12 +241,12 @@ namespace TaichiHome.Controls
         #region "Airplane mode"
         public bool AirModeOpen
         {
-            get { return _airpModeOpen; }
+            get { return _airModeOpen; }
             set
             {
-                if (_airpModeOpen != value)
+                if (_airModeOpen != value)
                 {
-                    _airpModeOpen = value;
+                    _airModeOpen = value;
                     if (value)
                     {
                         // True (airplane on) shows the imgWirelessOff resource in grey; false
@@ -892,7 +892,7 @@ namespace TaichiHome.Controls
             {
             }
             // A user drag or a host callback in progress wins over the WMI reading.
-            if (currentBrightness == int.MinValue || isBrightnessDrag_ || isBrightnessHostCallBacl_)
+            if (currentBrightness == int.MinValue || isBrightnessDrag_ || isBrightnessHostCallBack_)
             {
                 return;
             }
@@ -930,9 +930,9 @@ namespace TaichiHome.Controls
             {
                 // A value pushed by the root window is shown on the slider only. The flag stops it
                 // from being set again through WMI.
-                isBrightnessHostCallBacl_ = true;
+                isBrightnessHostCallBack_ = true;
                 this.sliderBrightness.Value = newValue;
-                isBrightnessHostCallBacl_ = false;
+                isBrightnessHostCallBack_ = false;
             }
         }
 
@@ -1011,7 +1011,7 @@ namespace TaichiHome.Controls
         }
 
         private bool isBrightnessDrag_ = false;
-        private bool isBrightnessHostCallBacl_ = false;
+        private bool isBrightnessHostCallBack_ = false;
 
         private void thumb_dragDelta2(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
@@ -1036,7 +1036,7 @@ namespace TaichiHome.Controls
         {
             // Only user changes outside a drag (clicks, keys) reach the hardware here. Drags are
             // sent from DragDelta.
-            if (isBrightnessDrag_ || getCurBrightnessSetSliderValue || isBrightnessHostCallBacl_)
+            if (isBrightnessDrag_ || getCurBrightnessSetSliderValue || isBrightnessHostCallBack_)
             {
                 return;
             }
@@ -1088,7 +1088,7 @@ namespace TaichiHome.Controls
             switch (target)
             {
                 case "buttonWirelessMode":
-                    imgWrielessBackground.Source = this.Resources["imgBackgroundPressed"] as BitmapImage;
+                    imgWirelessBackground.Source = this.Resources["imgBackgroundPressed"] as BitmapImage;
                     break;
                 case "buttonRotationLockMode":
                     imgRotationLockBackground.Source = this.Resources["imgBackgroundPressed"] as BitmapImage;

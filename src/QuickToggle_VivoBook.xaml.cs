@@ -12,7 +12,7 @@ using System.Globalization;
 
 namespace TaichiHome.Controls
 {
-    public class IsMute2EnableConveter : System.Windows.Data.IValueConverter
+    public class IsMute2EnableConverter : System.Windows.Data.IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -40,7 +40,7 @@ namespace TaichiHome.Controls
         private static string wifiResult_ = "RESULT";
         private static string wifiPattern_ = @"WiFi Status\s*:\s*(?<" + wifiResult_ + @">[^\s]+)";
 
-        bool _airpModeOpen = false;
+        bool _airModeOpen = false;
 
         private CoreAudioApi.MMDevice device;
         /// <summary>
@@ -207,16 +207,16 @@ namespace TaichiHome.Controls
         {
             get
             {
-                return _airpModeOpen;
+                return _airModeOpen;
             }
             set
             {
                 // Styles are swapped only on a real change, so the 500 ms poll does not restyle
                 // the control each time.
-                if (_airpModeOpen != value)
+                if (_airModeOpen != value)
                 {
-                    _airpModeOpen = value;
-                    if (_airpModeOpen)
+                    _airModeOpen = value;
+                    if (_airModeOpen)
                     {
                         buttonAirPlaneMode.Style = this.Resources["AirplaneOnBtnStyle"] as Style;
                         imageButtonAirPlane.Source = this.Resources["BitmapImageAirplaneOn"] as System.Windows.Media.Imaging.BitmapImage;
@@ -682,7 +682,7 @@ namespace TaichiHome.Controls
             }
             // Returns without touching the slider while the user drags it or while the host window
             // is pushing a value, so a WMI reading cannot override either.
-            if (currentBrightness == int.MinValue || isBrightnessDrag_ || isBrightnessHostCallBacl_)
+            if (currentBrightness == int.MinValue || isBrightnessDrag_ || isBrightnessHostCallBack_)
             {
                 return;
             }
@@ -719,9 +719,9 @@ namespace TaichiHome.Controls
             {
                 // Same guard for values pushed by the root window: the slider follows them without
                 // calling SetBrightness.
-                this.isBrightnessHostCallBacl_ = true;
+                this.isBrightnessHostCallBack_ = true;
                 sliderBrightness.Value = newValue;
-                this.isBrightnessHostCallBacl_ = false;
+                this.isBrightnessHostCallBack_ = false;
             }
 
         }
@@ -811,7 +811,7 @@ namespace TaichiHome.Controls
         {
             // Each of these flags marks a change that did not come from the user, or one that
             // thumb_dragDelta2 is already applying while the thumb is dragged.
-            if (isBrightnessDrag_ || getCurBrightnessSetSliderValue || isBrightnessHostCallBacl_)
+            if (isBrightnessDrag_ || getCurBrightnessSetSliderValue || isBrightnessHostCallBack_)
             {
                 return;
             }
@@ -834,7 +834,7 @@ namespace TaichiHome.Controls
 
         private bool isBrightnessDrag_ = false;
         private bool getCurBrightnessSetSliderValue = false;
-        private bool isBrightnessHostCallBacl_ = false;
+        private bool isBrightnessHostCallBack_ = false;
 
 
         private void notify_ui_changed()

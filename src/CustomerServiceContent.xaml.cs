@@ -78,7 +78,7 @@ namespace TaichiHome.Controls
         {
             System.Windows.Interop.WindowInteropHelper wndHelper = new System.Windows.Interop.WindowInteropHelper(this);
             // WS_EX_TOOLWINDOW is added to the existing extended style bits.
-            int exStyle = (int)SetWindowLong(wndHelper.Handle, (GWL_EXSTYLE), GetWindowLong(wndHelper.Handle, GWL_EXSTYLE) | (WS_EX_TOOLWINDOW));
+            SetWindowLong(wndHelper.Handle, GWL_EXSTYLE, GetWindowLong(wndHelper.Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW);
         }
 
         private void BackHomeButton_Click_1(object sender, RoutedEventArgs e)

@@ -252,12 +252,12 @@ namespace TaichiHome.Controls
                         // True (airplane on) shows the imgWirelessOff resource in grey; false
                         // shows imgWirelessOn in blue (53,148,207).
                         imgBrushWireless.ImageSource = this.Resources["imgWirelessOff"] as BitmapImage;
-                        tbWireless.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)155, (byte)155, (byte)155));
+                        tbWireless.Foreground = new SolidColorBrush(Color.FromArgb(255, 155, 155, 155));
                     }
                     else
                     {
                         imgBrushWireless.ImageSource = this.Resources["imgWirelessOn"] as BitmapImage;
-                        tbWireless.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)53, (byte)148, (byte)207));
+                        tbWireless.Foreground = new SolidColorBrush(Color.FromArgb(255, 53, 148, 207));
                     }
                     notify_ui_changed();
                 }
@@ -285,12 +285,8 @@ namespace TaichiHome.Controls
                 throw new Exception("Can't get airplanet mode status");
             }
 
-            bool airplane_mode = false;
-
             // Any nonzero registry value counts as airplane mode on.
-            airplane_mode = (val == 0 ? false : true);
-
-            return airplane_mode;
+            return val != 0;
         }
 
         private void toggle_airplane_mode()
@@ -400,12 +396,12 @@ namespace TaichiHome.Controls
             if (_autoRotate)
             {
                 imgBrushRotationLock.ImageSource = this.Resources["imgRotationLockOff"] as BitmapImage;
-                tbRotationLock.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)155, (byte)155, (byte)155));
+                tbRotationLock.Foreground = new SolidColorBrush(Color.FromArgb(255, 155, 155, 155));
             }
             else
             {
                 imgBrushRotationLock.ImageSource = this.Resources["imgRotationLockOn"] as BitmapImage;
-                tbRotationLock.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)53, (byte)148, (byte)207));
+                tbRotationLock.Foreground = new SolidColorBrush(Color.FromArgb(255, 53, 148, 207));
             }
         }
         #endregion
@@ -418,12 +414,12 @@ namespace TaichiHome.Controls
             if (_touchpadStatus == ATKMethods.TOUCH_STATUS.TS_DISABLED)
             {
                 imgBrushTouchPadStatus.ImageSource = this.Resources["imgTouchPadOn"] as BitmapImage;
-                tbTouchPad.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)53, (byte)148, (byte)207));
+                tbTouchPad.Foreground = new SolidColorBrush(Color.FromArgb(255, 53, 148, 207));
             }
             else
             {
                 imgBrushTouchPadStatus.ImageSource = this.Resources["imgTouchPadOff"] as BitmapImage;
-                tbTouchPad.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)155, (byte)155, (byte)155));
+                tbTouchPad.Foreground = new SolidColorBrush(Color.FromArgb(255, 155, 155, 155));
             }
         }
         private void buttonTouchPadStatus_Click(object sender, RoutedEventArgs e)
@@ -608,12 +604,12 @@ namespace TaichiHome.Controls
             if (_touchscreenStatus == ATKMethods.TOUCH_STATUS.TS_DISABLED)
             {
                 imgBrushTouchPanel.ImageSource = this.Resources["imgTouchPanelOn"] as BitmapImage;
-                tbTouchPanel.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)53, (byte)148, (byte)207));
+                tbTouchPanel.Foreground = new SolidColorBrush(Color.FromArgb(255, 53, 148, 207));
             }
             else
             {
                 imgBrushTouchPanel.ImageSource = this.Resources["imgTouchPanelOff"] as BitmapImage;
-                tbTouchPanel.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)155, (byte)155, (byte)155));
+                tbTouchPanel.Foreground = new SolidColorBrush(Color.FromArgb(255, 155, 155, 155));
             }
         }
         private void buttonTouchPanelStatus_Click(object sender, RoutedEventArgs e)

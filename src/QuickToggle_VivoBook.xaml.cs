@@ -255,14 +255,8 @@ namespace TaichiHome.Controls
                 throw new Exception("Can't get airplanet mode status");
             }
 
-            bool retVal = false;
             // Any nonzero state counts as airplane mode on.
-            if (rkeyValue == 0)
-                retVal = false;
-            else
-                retVal = true;
-
-            return retVal;
+            return rkeyValue != 0;
         }
 
         void toggle_airplane_mode()
@@ -761,7 +755,7 @@ namespace TaichiHome.Controls
                     // The message id is registered by name so that both processes get the same
                     // number; the level travels in lParam and wParam is zero.
                     uint WM_GET_BRIGHTNESS = RegisterWindowMessage("TaichiHomeSetBrightness");
-                    IntPtr wParam = new IntPtr((uint)value);
+                    IntPtr wParam = new IntPtr(value);
                     SendMessage(mainWindow, WM_GET_BRIGHTNESS, UIntPtr.Zero, wParam);
                 }
             }

@@ -145,13 +145,13 @@ namespace TaichiHome.Controls
         /// </summary>
         private static int ParserMethodStr(string szMethod)
         {
-            byte[] MathodBBys = Encoding.Default.GetBytes(szMethod);
-            string ParserStr = "";
-            foreach (byte cByte in MathodBBys)
+            byte[] methodBytes = Encoding.Default.GetBytes(szMethod);
+            string hexString = "";
+            foreach (byte cByte in methodBytes)
             {
-                ParserStr += string.Format("{0:X2}", cByte);
+                hexString += string.Format("{0:X2}", cByte);
             }
-            return int.Parse(ParserStr, System.Globalization.NumberStyles.HexNumber);
+            return int.Parse(hexString, System.Globalization.NumberStyles.HexNumber);
         }
 
         private void btnCancel_Click_1(object sender, RoutedEventArgs e)

@@ -53,13 +53,13 @@ namespace TaichiHome.Controls
                 backSideImg = "pack://application:,,,../Images/PowerRotate.jpg";
             }
             SettingControl3D curContentControl3D = new SettingControl3D();
-            SettingFrontSideControl newControl2 = new SettingFrontSideControl();
-            newControl2.SetContentValue(frontSideImg);
-            curContentControl3D.Content = newControl2;
+            SettingFrontSideControl frontSideControl = new SettingFrontSideControl();
+            frontSideControl.SetContentValue(frontSideImg);
+            curContentControl3D.Content = frontSideControl;
 
-            SettingFrontSideControl newTextControl = new SettingFrontSideControl();
-            newTextControl.SetContentValue(backSideImg);
-            curContentControl3D.BackContent = newTextControl;
+            SettingFrontSideControl backSideControl = new SettingFrontSideControl();
+            backSideControl.SetContentValue(backSideImg);
+            curContentControl3D.BackContent = backSideControl;
             // Sets the flip animation length to 300 on the SettingControl3D.
             curContentControl3D.AnimationLength = 300;
 

@@ -66,7 +66,7 @@ namespace TaichiHome.Controls
         /// null. It checks files in a folder before its subfolders, and a folder it cannot read is
         /// treated as having no match.
         /// </summary>
-        private static string ApplyAllFiles(string folder,string wantFileName)
+        private static string FindFile(string folder,string wantFileName)
         {
             string retFileName = null;
             try
@@ -85,7 +85,7 @@ namespace TaichiHome.Controls
                     {
                         try
                         {
-                            retFileName = ApplyAllFiles(subdir, wantFileName);
+                            retFileName = FindFile(subdir, wantFileName);
                         }
                         catch
                         {

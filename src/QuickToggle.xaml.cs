@@ -834,9 +834,9 @@ namespace TaichiHome.Controls
             // One-second timeout and block size 1, so each brightness event is delivered on its
             // own.
             EventWatcherOptions options = new EventWatcherOptions(null, new TimeSpan(0, 0, 1), 1);   
-            ManagementEventWatcher ageWatcher = new ManagementEventWatcher(Scope, Query, options);   
-            ageWatcher.EventArrived += new  EventArrivedEventHandler(watcher_EventArrived);   
-            ageWatcher.Start();
+            ManagementEventWatcher watcher = new ManagementEventWatcher(Scope, Query, options);   
+            watcher.EventArrived += new  EventArrivedEventHandler(watcher_EventArrived);   
+            watcher.Start();
         }
 
         void watcher_EventArrived(object sender, EventArrivedEventArgs e)

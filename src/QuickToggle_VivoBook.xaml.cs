@@ -749,14 +749,14 @@ namespace TaichiHome.Controls
             {
                 // Finds the receiving window by its title; if no such window exists, nothing is
                 // sent.
-                IntPtr mainWindow = FindWindow(null, "BrightnessHost");
-                if (mainWindow != IntPtr.Zero)
+                IntPtr brightnessHost = FindWindow(null, "BrightnessHost");
+                if (brightnessHost != IntPtr.Zero)
                 {
                     // The message id is registered by name so that both processes get the same
                     // number; the level travels in lParam and wParam is zero.
-                    uint WM_GET_BRIGHTNESS = RegisterWindowMessage("TaichiHomeSetBrightness");
-                    IntPtr wParam = new IntPtr(value);
-                    SendMessage(mainWindow, WM_GET_BRIGHTNESS, UIntPtr.Zero, wParam);
+                    uint WM_SET_BRIGHTNESS = RegisterWindowMessage("TaichiHomeSetBrightness");
+                    IntPtr lParam = new IntPtr(value);
+                    SendMessage(brightnessHost, WM_SET_BRIGHTNESS, UIntPtr.Zero, lParam);
                 }
             }
         }

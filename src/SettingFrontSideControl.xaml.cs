@@ -17,15 +17,15 @@ namespace TaichiHome.Controls
         }
         public void SetContentValue(string filePath)
         {
-            ImageBrush il = new ImageBrush();
+            ImageBrush imageBrush = new ImageBrush();
 
             // filePath must form an absolute URI, or the Uri constructor throws.
-            il.ImageSource = new BitmapImage(new Uri(filePath));
+            imageBrush.ImageSource = new BitmapImage(new Uri(filePath));
 
             // Uniform keeps the image's aspect ratio inside the button.
-            il.Stretch = Stretch.Uniform;
+            imageBrush.Stretch = Stretch.Uniform;
 
-            this.contentBTN.Background = il;
+            this.contentBTN.Background = imageBrush;
 
         }
     }

@@ -81,8 +81,8 @@ namespace TaichiHome.Controls
             // The window handle only exists once the source is initialized. The call writes the
             // tool-window bit as the whole extended style rather than adding it to the existing
             // bits.
-            var mainWindowPtr = new WindowInteropHelper(this).Handle;
-            SetWindowLong(mainWindowPtr, GWL_EXSTYLE, WS_EX_TOOLWINDOW);
+            var windowHandle = new WindowInteropHelper(this).Handle;
+            SetWindowLong(windowHandle, GWL_EXSTYLE, WS_EX_TOOLWINDOW);
         }
 
         private void BackHomeButton_Click_1(object sender, RoutedEventArgs e)

@@ -49,10 +49,7 @@ namespace TaichiHome.Controls
             }
         }
 
-        /// <summary>
-        /// Despite the name, this button restarts the machine through DoRestart.
-        /// </summary>
-        void HibernateBTNClick(object sender, RoutedEventArgs e)
+        void RestartBTNClick(object sender, RoutedEventArgs e)
         {
             DoRestart();
         }
@@ -61,12 +58,12 @@ namespace TaichiHome.Controls
         /// Each label also reacts to touch and mouse release, so tapping the text works like the
         /// button.
         /// </summary>
-        private void HibernateTBK_TouchUp_1(object sender, TouchEventArgs e)
+        private void RestartTBK_TouchUp_1(object sender, TouchEventArgs e)
         {
             DoRestart();
         }
 
-        private void HibernateTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
+        private void RestartTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
         {
             // A touch that WPF promotes to a mouse event is left to the touch handler.
             if (e.StylusDevice != null && e.StylusDevice.TabletDevice.Type == TabletDeviceType.Touch)

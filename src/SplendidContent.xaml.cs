@@ -39,31 +39,31 @@ namespace TaichiHome.Controls
             System.Threading.Thread.Sleep(500);
         }
 
-        private void GemmaBTN_Click_1(object sender, RoutedEventArgs e)
+        private void GammaBTN_Click_1(object sender, RoutedEventArgs e)
         {
             StaticTools.RunProcess(StaticTools.CurrentDirectory + @"\SplendidStatusChange.exe", "2");
             System.Threading.Thread.Sleep(500);
         }
 
-        private void Vivi_Click_1(object sender, RoutedEventArgs e)
+        private void VividBTN_Click_1(object sender, RoutedEventArgs e)
         {
             StaticTools.RunProcess(StaticTools.CurrentDirectory + @"\SplendidStatusChange.exe", "3");
             System.Threading.Thread.Sleep(500);
         }
        
-        private void Theater_Click_1(object sender, RoutedEventArgs e)
+        private void TheaterBTN_Click_1(object sender, RoutedEventArgs e)
         {
             StaticTools.RunProcess(StaticTools.CurrentDirectory + @"\SplendidStatusChange.exe", "4");
             System.Threading.Thread.Sleep(500);
         }
 
-        private void Soft_Click_1(object sender, RoutedEventArgs e)
+        private void SoftBTN_Click_1(object sender, RoutedEventArgs e)
         {
             StaticTools.RunProcess(StaticTools.CurrentDirectory + @"\SplendidStatusChange.exe", "5");
             System.Threading.Thread.Sleep(500);
         }
 
-        private void MyProfile_Click_1(object sender, RoutedEventArgs e)
+        private void MyProfileBTN_Click_1(object sender, RoutedEventArgs e)
         {
             StaticTools.RunProcess(StaticTools.CurrentDirectory + @"\SplendidStatusChange.exe", "6");
             System.Threading.Thread.Sleep(500);

@@ -64,7 +64,7 @@ namespace TaichiHome.Controls
         }
 
 
-        public static DependencyProperty SeamlessStatusProperty = DependencyProperty.Register("SeamlessOn", typeof(bool), typeof(CloseLidStatusControl));
+        public static DependencyProperty SeamlessOnProperty = DependencyProperty.Register("SeamlessOn", typeof(bool), typeof(CloseLidStatusControl));
         public event SeamlessChangeHandler SeamlessChangeEvent;
         public delegate void SeamlessChangeHandler();
         /// <summary>
@@ -75,11 +75,11 @@ namespace TaichiHome.Controls
         {
             get
             {
-                return (bool)GetValue(SeamlessStatusProperty);
+                return (bool)GetValue(SeamlessOnProperty);
             }
             set
             {
-                SetValue(SeamlessStatusProperty, value);
+                SetValue(SeamlessOnProperty, value);
                 UpdateImage();
             }
         }
